@@ -5,7 +5,7 @@ namespace selvovan.ViewModel.Quiz;
 /// <summary>
 /// Answer option with the visitor's selection, unchecked by default.
 /// </summary>
-public class AnswerOptionSelect: AnswerOptionViewModel
+public partial class AnswerOptionSelect: AnswerOptionViewModel
 {
   public bool IsChecked { get; set; } = false;
 }

@@ -6,7 +6,7 @@ namespace selvovan.ViewModel.Quiz;
 /// Primary constructor parameters only seed the properties; the properties stay settable
 /// afterwards.
 /// </summary>
-public class AnswerOptionSelect(string text, Guid id, bool selected)
+public partial class AnswerOptionSelect(string text, Guid id, bool selected)
 {
     public Guid Id { get; set; } = id;
     public bool Selected { get; set; } = selected;

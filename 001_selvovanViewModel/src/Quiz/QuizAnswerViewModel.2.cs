@@ -9,7 +9,7 @@ namespace selvovan.ViewModel.Quiz;
 /// <param name="AnswerFile">For Type FileUpload. Contains the uploaded answer</param>
 /// <param name="AnswerTextData">For Type FreeText|NumericValue. Contains the free text answer</param>
 /// <param name="AnswerNumericValue">For Type NumericValue. Contains the numeric answer value</param>
-public sealed record QuizAnswerViewModel(
+public sealed partial record QuizAnswerViewModel(
   Guid Id,
   int Score,
   Guid[]? SelectedAnswerOptionIds,

@@ -9,9 +9,13 @@ namespace selvovan.ViewModel.Quiz;
 /// Quiz answer with optional selected options, free text, feedback and image reference.
 /// AnswerOptions may be null when nothing is bound.
 /// </summary>
-public class QuizAnswerViewModel
+public sealed partial record QuizAnswerViewModel
 {
-    public Guid Id { get; set; }
+    public QuizAnswerViewModel() : this(default, 0, null, null, null, null)
+    {
+    }
+
+    public Guid Id { get; set; } = Id;
     public List<AnswerOptionSelect>? AnswerOptions { get; set; }
 
     /// <summary>

@@ -11,7 +11,6 @@ using selvovan.Frontend.Client.Timetable.Services;
 using databinding.Blazor.Map;
 using databinding.Blazor.Map.ViewModel;
 using databinding.Blazor.Map.ViewModel.GeoLocation;
-using databinding.Blazor.Map.ViewModel.MapLocation;
 using selvovan.ViewModel.Interfaces;
 using selvovan.ViewModel.Quiz;
 using selvovan.ViewModel.Station;

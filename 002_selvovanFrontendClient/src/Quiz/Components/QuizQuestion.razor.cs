@@ -409,7 +409,6 @@ public class QuizQuestion : ComponentBase
         builder.AddAttribute(86, CssScope);
         builder.AddContent(87, Localizer["NeedsAuthentication"].Value);
         builder.CloseElement();
-        builder.AddMarkupContent(88, " IsButtonDisabled = true; ");
     }
 
     /// <summary>

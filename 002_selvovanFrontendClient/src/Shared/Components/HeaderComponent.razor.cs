@@ -242,8 +242,6 @@ public class HeaderComponent : ComponentBase
         builder.AddAttribute(21, "class", "header-button");
         builder.AddAttribute(22, ScopeAttribute);
         builder.OpenElement(23, "button");
-        // A false value makes Blazor omit the disabled attribute altogether.
-        builder.AddAttribute(24, "disabled", shareDisabled);
         builder.AddAttribute(25, "class", "header-share-button");
         builder.AddAttribute(26, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, OnShare));
         builder.AddAttribute(27, ScopeAttribute);

@@ -99,7 +99,9 @@ public class Textarea : ComponentBase
         __builder.AddMarkupContent(14, "\r\n    ");
         __builder.OpenElement(15, "div");
         __builder.AddAttribute(16, "class", "input-validation");
-        __Blazor.selvovan.Frontend.Client.Shared.Components.Textarea.TypeInference.CreateValidationMessage_0(__builder, 17, 18, ValueExpression);
+        __builder.OpenComponent<ValidationMessage<string>>(17);
+        __builder.AddComponentParameter(18, "For", ValueExpression);
+        __builder.CloseComponent();
         __builder.AddMarkupContent(19, "&nbsp;\r\n    ");
         __builder.CloseElement();
         __builder.CloseElement();

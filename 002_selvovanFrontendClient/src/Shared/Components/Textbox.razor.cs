@@ -98,7 +98,9 @@ public class Textbox : ComponentBase
         __builder.AddAttribute(20, "b-guged0994p");
         // The message is bound to the outer field expression, so it shows errors raised on the
         // parent model.
-        __Blazor.selvovan.Frontend.Client.Shared.Components.Textbox.TypeInference.CreateValidationMessage_0(__builder, 21, 22, ValueExpression);
+        __builder.OpenComponent<ValidationMessage<string>>(21);
+        __builder.AddComponentParameter(22, "For", ValueExpression);
+        __builder.CloseComponent();
         // The non-breaking space keeps the validation row from collapsing when there is no
         // message, so the layout stays stable.
         __builder.AddMarkupContent(23, "&nbsp;\r\n    ");

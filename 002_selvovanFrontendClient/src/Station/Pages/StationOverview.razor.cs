@@ -13,7 +13,7 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Serilog;
-using cynovan.Blazor.Core;
+using databinding.Blazor.Core;
 using TimetableListComponent = selvovan.Frontend.Client.Timetable.Components.TimetableList;
 
 namespace selvovan.Frontend.Client.Station.Pages;

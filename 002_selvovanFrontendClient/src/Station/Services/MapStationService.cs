@@ -3,7 +3,7 @@ using selvovan.Frontend.Client.Shared.Extensions;
 using selvovan.ViewModel.Interfaces;
 using selvovan.ViewModel.Station;
 using Serilog;
-using cynovan.Blazor.Map.ViewModel;
+using databinding.Blazor.Map.ViewModel;
 
 namespace selvovan.Frontend.Client.Station.Services;
 
