@@ -2,12 +2,16 @@ using System.Net;
 using databinding.Blazor.Core;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.AspNetCore.Mvc.Testing.Handlers;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
 using selvovan.Frontend.Client.Shared;
+
+// The app's renders and requests are waited for by time; tests that run at once would slow each other.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace selvovan.Tests;
 
@@ -46,7 +50,52 @@ public class SelvovanTestContext : BunitContext
 
     public NavigationManager Navigation => Services.GetRequiredService<NavigationManager>();
 
-    private CookieContainerHandler BackendHandler() => new(cookies) { InnerHandler = backend.Server.CreateHandler() };
+    private int pendingRequests;
+
+    /// <summary>
+    /// Method and address of every request the app sent, in order.
+    /// </summary>
+    public List<string> Requests { get; } = [];
+
+    private PendingRequestHandler BackendHandler() => new(this) { InnerHandler = new CookieContainerHandler(cookies) { InnerHandler = backend.Server.CreateHandler() } };
+
+    /// <summary>
+    /// Waits until no request is under way and nothing has rendered for a moment, so that the
+    /// next event reaches the elements the test found.
+    /// </summary>
+    public void Settle(IRenderedComponent<Error> app)
+    {
+        var timeout = DateTime.UtcNow.AddSeconds(10);
+        int renders;
+        do
+        {
+            renders = app.RenderCount;
+            Thread.Sleep(150);
+        }
+        while ((renders != app.RenderCount || pendingRequests > 0) && DateTime.UtcNow < timeout);
+    }
+
+    private sealed class PendingRequestHandler(SelvovanTestContext context) : DelegatingHandler
+    {
+        protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+        {
+            Interlocked.Increment(ref context.pendingRequests);
+            lock (context.Requests)
+            {
+                context.Requests.Add($"{request.Method} {request.RequestUri!.AbsolutePath}");
+            }
+            try
+            {
+                var response = await base.SendAsync(request, cancellationToken);
+                await response.Content.LoadIntoBufferAsync(cancellationToken);
+                return response;
+            }
+            finally
+            {
+                Interlocked.Decrement(ref context.pendingRequests);
+            }
+        }
+    }
 
     /// <summary>
     /// Renders the app as its start mounts it, at the given address.
@@ -54,8 +103,16 @@ public class SelvovanTestContext : BunitContext
     public IRenderedComponent<Error> RenderApp(string url)
     {
         Navigation.NavigateTo(url);
-        return Render<Error>(parameters => parameters.AddChildContent<Routes>());
+        Head = Render<HeadOutlet>();
+        var app = Render<Error>(parameters => parameters.AddChildContent<Routes>());
+        Settle(app);
+        return app;
     }
+
+    /// <summary>
+    /// The head outlet that Program mounts beside the app.
+    /// </summary>
+    public IRenderedComponent<HeadOutlet> Head { get; private set; } = default!;
 
     /// <summary>
     /// Signs in through the server's sign-in form, as the browser does before the app starts.
