@@ -70,6 +70,7 @@ public class JobTests(BackendFixture backend) : IClassFixture<BackendFixture>
         var app = context.RenderApp("/testpfad/Kartenansicht");
 
         Assert.Equal(["alte-muehle", "aussichtsturm", "kapelle", "weiher"], app.FindAll("button.map-position").Select(b => b.TextContent));
+        Assert.False(app.Find(".modal-dialog").HasAttribute("hidden"));
         app.Find(".modal-dialog .button-b").Click();
         Assert.True(app.Find(".modal-dialog").HasAttribute("hidden"));
 
