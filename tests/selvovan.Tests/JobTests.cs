@@ -1,6 +1,4 @@
 using System.Globalization;
-using Bunit.TestDoubles;
-using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 using selvovan.Frontend.Client.Overview.Pages;
 using selvovan.Frontend.Client.Page.Pages;
