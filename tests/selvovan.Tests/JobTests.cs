@@ -92,6 +92,7 @@ public class JobTests(BackendFixture backend) : IClassFixture<BackendFixture>
         Assert.Contains("Alle Stationen des Pfads.", app.Markup);
         Assert.NotNull(app.Find("a[href='/testpfad/Station/kapelle']"));
         Assert.NotNull(app.Find("a[href='/testpfad/Kartenansicht/kapelle']"));
+        context.Head.WaitForAssertion(() => Assert.Contains("<title>Stationen | Testpfad</title>", context.Head.Markup));
     }
 
     [Fact]
