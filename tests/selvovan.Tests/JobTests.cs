@@ -144,6 +144,7 @@ public class JobTests(BackendFixture backend) : IClassFixture<BackendFixture>
         context.Settle(app);
 
         Assert.Contains("Der Spielplatz liegt beim Weiher.", app.Find(".modal-swipe-dialog.open").TextContent);
+        Assert.Contains(".spielplatz { color: #6a1b9a; }", context.Head.Markup);
     }
 
     [Fact]
@@ -174,6 +175,7 @@ public class JobTests(BackendFixture backend) : IClassFixture<BackendFixture>
         context.Settle(app);
 
         Assert.Contains("Der Spielplatz liegt beim Weiher.", app.Find(".modal-swipe-dialog.open").TextContent);
+        Assert.Contains(".spielplatz { color: #6a1b9a; }", context.Head.Markup);
     }
 
     [Fact]

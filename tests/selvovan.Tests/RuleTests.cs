@@ -64,13 +64,13 @@ public class RuleTests(BackendFixture backend) : IClassFixture<BackendFixture>
     [Fact]
     public async Task HandledRequestsGiveDefaultsOnFailureNoContentAndHandlerExceptions()
     {
-        var answer = new HttpResponseMessage(HttpStatusCode.NotFound);
+        var status = HttpStatusCode.NotFound;
         Exception? exception = null;
-        using var client = new HttpClient(new StubHandler(_ => exception == null ? answer : throw exception)) { BaseAddress = new Uri("http://localhost/") };
+        using var client = new HttpClient(new StubHandler(_ => exception == null ? new HttpResponseMessage(status) : throw exception)) { BaseAddress = new Uri("http://localhost/") };
 
         Assert.NotNull(await client.GetFromJsonHandledAsync<StationViewModel>("a"));
         Assert.Null(await client.GetFromJsonHandledAsync<StationViewModel>("a", true));
-        answer = new HttpResponseMessage(HttpStatusCode.NoContent);
+        status = HttpStatusCode.NoContent;
         Assert.Empty(await client.GetFromJsonHandledAsync<List<StationViewModel>>("a"));
         Assert.Null(await client.GetFromJsonHandledAsync<List<StationViewModel>>("a", true));
 
@@ -141,7 +141,8 @@ public class RuleTests(BackendFixture backend) : IClassFixture<BackendFixture>
         context.AddBunitPersistentComponentState();
         var claims = """[{"type":"http://schemas.microsoft.com/ws/2008/06/identity/claims/role","value":"User-Selvovan"},{"type":"http://schemas.xmlsoap.org/ws/2005/05/identity/claims/name","value":"erika"}]""";
         var fail = false;
-        var stub = new StubHandler(_ => fail ? throw new HttpRequestException() : new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent(claims) });
+        var status = HttpStatusCode.OK;
+        var stub = new StubHandler(_ => fail ? throw new HttpRequestException() : new HttpResponseMessage(status) { Content = new StringContent(claims) });
         ProjectRouteAuthenticationStateProvider Provider() => new(new HttpClient(stub) { BaseAddress = new Uri("http://localhost/") },
             context.Services.GetRequiredService<NavigationManager>(), new DeviceDTO { CultureCode = "fr-CH" }, context.Services.GetRequiredService<PersistentComponentState>());
 
@@ -154,7 +155,15 @@ public class RuleTests(BackendFixture backend) : IClassFixture<BackendFixture>
         Assert.Single(stub.Requests);
         Assert.Contains("cultureCode=fr-CH", stub.Requests[0].RequestUri!.Query);
 
+        // One recheck a minute, however often the state was asked for.
+        await Task.Delay(TimeSpan.FromSeconds(65));
+        Assert.Equal(2, stub.Requests.Count);
+        provider.Dispose();
+
         fail = true;
+        Assert.False((await Provider().GetAuthenticationStateAsync()).User.Identity!.IsAuthenticated);
+        fail = false;
+        status = HttpStatusCode.Unauthorized;
         Assert.False((await Provider().GetAuthenticationStateAsync()).User.Identity!.IsAuthenticated);
     }
 

@@ -57,6 +57,11 @@ public class SelvovanTestContext : BunitContext
     /// </summary>
     public List<string> Requests { get; } = [];
 
+    /// <summary>
+    /// The bodies of the requests that carried one, in order.
+    /// </summary>
+    public List<string> Bodies { get; } = [];
+
     private PendingRequestHandler BackendHandler() => new(this) { InnerHandler = new CookieContainerHandler(cookies) { InnerHandler = backend.Server.CreateHandler() } };
 
     /// <summary>
@@ -80,9 +85,14 @@ public class SelvovanTestContext : BunitContext
         protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
         {
             Interlocked.Increment(ref context.pendingRequests);
+            var body = request.Content == null ? null : await request.Content.ReadAsStringAsync(cancellationToken);
             lock (context.Requests)
             {
                 context.Requests.Add($"{request.Method} {request.RequestUri!.AbsolutePath}");
+                if (body != null)
+                {
+                    context.Bodies.Add(body);
+                }
             }
             try
             {

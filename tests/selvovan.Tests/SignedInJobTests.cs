@@ -32,17 +32,44 @@ public class SignedInJobTests(BackendFixture backend) : IClassFixture<BackendFix
     }
 
     [Fact]
-    public void AnswerToTextQuestionIsJudged()
+    public async Task AnswerToTextQuestionIsJudged()
     {
         using var context = new SelvovanTestContext(backend);
+        await context.SignInAsync(Visitor, VisitorPassword);
         var app = context.RenderApp("/testpfad/Station/alte-muehle");
 
         app.Find("input#AnswerText").Change(" mühlebach ");
+        // A star renders the page again; the typed answer stays.
+        app.Find(".favorite-toggle").Click();
+        context.Settle(app);
+        app.Find(".favorite-toggle").Click();
+        context.Settle(app);
         app.Find("form").Submit();
         context.Settle(app);
 
         Assert.Equal("Richtig beantwortet", app.Find(".solution-name").TextContent);
         Assert.NotNull(app.Find(".solution-right"));
+
+        // A picture too large to read is not sent; its error text goes with the answer.
+        context.Navigation.NavigateTo("/testpfad/Station/weiher");
+        context.Settle(app);
+        app.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary(new byte[18350081], "gross.png", contentType: "image/png"));
+        app.Find("form").Submit();
+        context.Settle(app);
+        Assert.Contains("Das Bild des Benutzers konnte nicht verarbeitet werden.", context.Bodies.Last());
+
+        // A picture chosen in the map dialog is not sent with the next station's answer.
+        context.Navigation.NavigateTo("/testpfad/Kartenansicht");
+        context.Settle(app);
+        app.FindAll("button.map-position")[3].Click();
+        context.Settle(app);
+        app.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary([1, 2, 3], "weiher.png", contentType: "image/png"));
+        app.FindAll("button.map-position")[0].Click();
+        context.Settle(app);
+        app.Find("input#AnswerText").Change("Mühlebach");
+        app.Find("form").Submit();
+        context.Settle(app);
+        Assert.Null((await context.Services.GetRequiredService<IQuizService>().GetQuizForPositionAsync(Id(1)))!.SubmitedFileId);
     }
 
     [Fact]

@@ -123,6 +123,7 @@ public partial class Feedback : PathPageBase, IDisposable
         {
             //Feedback-Formular versenden
 
+            this.content?.Dispose();
             this.content = new MultipartFormDataContent();
 
             //Wurde eine Datei ausgewählt die noch nicht übernommen wurde -> dann wird diese manuell hinzugefügt
@@ -206,8 +207,7 @@ public partial class Feedback : PathPageBase, IDisposable
 
     public void Dispose()
     {
-        // Only the content of the last send is disposed; earlier sends replace the field without
-        // disposing it.
+        // Earlier sends are disposed when replaced, so only the last content is left here.
         content?.Dispose();
         GC.SuppressFinalize(this);
     }

@@ -13,7 +13,7 @@ public class Impressum : PathPageBase
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
         builder.OpenComponent<HeaderComponent>(0);
-        builder.AddComponentParameter(1, "PageTitle", Localizer["Help"].Value);
+        builder.AddComponentParameter(1, "PageTitle", Localizer["Impressum"].Value);
         builder.AddComponentParameter(2, "HeaderNavigationItems", ParameterState.HeaderNavigationItems);
         builder.AddComponentParameter(3, "PathInformation", ParameterState.PathInformation);
         builder.AddAttribute(4, "ChildContent", (RenderFragment)(childBuilder =>

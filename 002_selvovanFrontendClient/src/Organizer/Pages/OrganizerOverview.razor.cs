@@ -60,8 +60,9 @@ namespace selvovan.Frontend.Client.Organizer.Pages
         {
             try
             {
-                // Runs on every parameter change. Each call registers a new subscription and
-                // overwrites the field, so only the last one is disposed.
+                // Runs on every parameter change. Each call disposes the earlier subscription and
+                // registers a new one.
+                persistingState.Dispose();
                 persistingState = ApplicationState.RegisterOnPersisting(PersistState);
 
                 // Uses the station handed over from prerendering when there is one. The key is

@@ -18,8 +18,9 @@ namespace selvovan.Frontend.Client.Overview.Pages;
 /// </summary>
 [Authorize]
 [Route("/{PathRoute}/Overview")]
-public class Overview : PathPageBase
+public class Overview : PathPageBase, IDisposable
 {
+	private DotNetObjectReference<Overview>? objectReference;
 	protected ModalSwipeDialog ModalSwipe { get; set; } = default!;
     protected PageContentViewModel? CurrentPage { get; set; }
 
@@ -34,7 +35,7 @@ public class Overview : PathPageBase
 			// can't be reached from script.
 			if (JsRuntime is IJSInProcessRuntime jsRuntimes)
 			{
-				var objectReference =
+				objectReference =
 					DotNetObjectReference.Create(this);
 
 				await JsRuntime.InvokeVoidAsync(
@@ -62,6 +63,8 @@ public class Overview : PathPageBase
 		try
 		{
 			CurrentPage = await PageService.GetPageContentAsync(PathRoute, pageId);
+			// A call from script is no UI event, so the page renders again for the head styles.
+			StateHasChanged();
 			if (CurrentPage != null)
 				await ModalSwipe.InitialOpen();
 		}
@@ -69,6 +72,12 @@ public class Overview : PathPageBase
 		{
 			Error?.ProcessError(ex, "app");
 		}
+	}
+
+	public new void Dispose()
+	{
+		objectReference?.Dispose();
+		base.Dispose();
 	}
 
 	protected override void BuildRenderTree(RenderTreeBuilder builder)

@@ -21,6 +21,7 @@ namespace selvovan.Frontend.Client.Page.Pages;
 public class IndividualPage : PathPageBase, IDisposable
 {
     private PersistingComponentStateSubscription persistingState = default!;
+    private DotNetObjectReference<IndividualPage>? objectReference;
     public PageContentViewModel? Model { get; set; }
     public PageContentViewModel? CurrentPage { get; set; }
 
@@ -40,6 +41,8 @@ public class IndividualPage : PathPageBase, IDisposable
         try
         {
             CurrentPage = await PageService.GetPageContentAsync(PathRoute, pageId);
+            // A call from script is no UI event, so the page renders again for the head styles.
+            StateHasChanged();
             if (CurrentPage != null)
                 await ModalSwipe.InitialOpen();
         }
@@ -57,7 +60,7 @@ public class IndividualPage : PathPageBase, IDisposable
             // a reference while the component is not running in the browser.
             if (JsRuntime is IJSInProcessRuntime jsRuntimes)
             {
-                var objectReference =
+                objectReference =
                     DotNetObjectReference.Create(this);
 
                 // Hands script a reference to this component plus the method name it may call
@@ -81,8 +84,9 @@ public class IndividualPage : PathPageBase, IDisposable
     {
         try
         {
-            // The subscription is replaced on every parameter change and only the last one is
-            // disposed in Dispose.
+            // The subscription is replaced on every parameter change; the earlier one is disposed
+            // first.
+            persistingState.Dispose();
             persistingState =
                 ApplicationState.RegisterOnPersisting(PersistContent);
 
@@ -117,6 +121,7 @@ public class IndividualPage : PathPageBase, IDisposable
     public void Dispose()
     {
         persistingState.Dispose();
+        objectReference?.Dispose();
         GC.SuppressFinalize(this);
     }
 

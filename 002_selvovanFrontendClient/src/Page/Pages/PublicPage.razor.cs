@@ -21,6 +21,7 @@ namespace selvovan.Frontend.Client.Page.Pages;
 public class PublicPage : PathPageBase, IDisposable
 {
     private PersistingComponentStateSubscription persistingState = default!;
+    private DotNetObjectReference<PublicPage>? objectReference;
     public PageContentViewModel? Model { get; set; }
     public PageContentViewModel? CurrentPage { get; set; }
 
@@ -40,6 +41,8 @@ public class PublicPage : PathPageBase, IDisposable
         try
         {
             CurrentPage = await PageService.GetPageContentAsync(PathRoute, pageId);
+            // A call from script is no UI event, so the page renders again for the head styles.
+            StateHasChanged();
             if (CurrentPage != null)
                 await ModalSwipe.InitialOpen();
         }
@@ -56,7 +59,7 @@ public class PublicPage : PathPageBase, IDisposable
             // Reference registration runs only with an in-process runtime, as in IndividualPage.
             if (JsRuntime is IJSInProcessRuntime jsRuntimes)
             {
-                var objectReference =
+                objectReference =
                     DotNetObjectReference.Create(this);
 
                 await JsRuntime.InvokeVoidAsync(
@@ -78,8 +81,9 @@ public class PublicPage : PathPageBase, IDisposable
     {
         try
         {
-            // Registered again on every parameter change; only the latest subscription is
+            // Registered again on every parameter change, after the earlier subscription is
             // disposed.
+            persistingState.Dispose();
             persistingState =
                 ApplicationState.RegisterOnPersisting(PersistContent);
 
@@ -120,6 +124,7 @@ public class PublicPage : PathPageBase, IDisposable
     public void Dispose()
     {
         persistingState.Dispose();
+        objectReference?.Dispose();
         GC.SuppressFinalize(this);
     }
 

@@ -255,12 +255,13 @@ public partial class KartenansichtApi : PathPageBase
     try
     {
       var request = await FavoriteService.ToggleFavoriteAsync(PathRoute, args.Id);
-      // A false result marks the toggle as failed in the event arguments, so the timetable
-      // component can react to it. An exception leaves Failed unchanged.
+      // A false result or an exception marks the toggle as failed in the event arguments, so the
+      // timetable component can react to it.
       args.Failed = !request;
     }
     catch (Exception ex)
     {
+      args.Failed = true;
       Error.ProcessError(ex, "app");
     }
   }

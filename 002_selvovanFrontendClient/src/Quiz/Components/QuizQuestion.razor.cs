@@ -152,17 +152,18 @@ public class QuizQuestion : ComponentBase
             if (Model.Id != EditModel?.Id)
             {
                 submited = false;
-            }
+                file = null;
 
-            // EditModel is rebuilt on every parameter set, not only on a new question. Any parent
-            // re-render therefore clears typed answer text and feedback.
-            this.EditModel = new QuizAnswerViewModel
-            {
-                Id = Model.Id,
-                AnswerText = string.Empty,
-                Feedback = string.Empty,
-                AnswerOptions = Model.AnswerOptions
-            };
+                // EditModel is rebuilt only for a new question, so a parent re-render keeps typed
+                // answer text and feedback.
+                this.EditModel = new QuizAnswerViewModel
+                {
+                    Id = Model.Id,
+                    AnswerText = string.Empty,
+                    Feedback = string.Empty,
+                    AnswerOptions = Model.AnswerOptions
+                };
+            }
         }
 
         await base.OnParametersSetAsync();
@@ -463,10 +464,13 @@ public class QuizQuestion : ComponentBase
                 errors.AppendLine(ex.Message);
                 Log.Error(ex, "Die angehängte Datei {Datei} konnte nicht vearbeitet werden", file.Name);
             }
+
+            // Der Fehlertext geht mit der Antwort, damit das Bild von Hand gesucht werden kann
+            this.EditModel.Feedback += errors.ToString();
         }
 
         // The JSON part is serialised after any file part has been added and carries the current
-        // selections and texts.
+        // selections and texts, with the error text of an unreadable picture in Feedback.
         var jsonContent = new StringContent(JsonSerializer.Serialize<QuizAnswerViewModel>(this.EditModel));
         content.Add(jsonContent, "\"model\"");
         try

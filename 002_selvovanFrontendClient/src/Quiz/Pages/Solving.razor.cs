@@ -82,8 +82,9 @@ public class Solving : PathPageBase, IDisposable
     {
         try
         {
-            // Registration happens on every parameter set, and each call overwrites the earlier
-            // subscription handle without disposing it.
+            // Registration happens on every parameter set, after the earlier subscription is
+            // disposed.
+            this.persistingState.Dispose();
             this.persistingState = this.ApplicationState.RegisterOnPersisting(PersistSolution);
 
             // State persisted during prerendering is taken once, which avoids a second request

@@ -42,6 +42,10 @@ public class ProjectRouteAuthenticationStateProvider : AuthenticationStateProvid
     /// Zwischenspeicherung des ClaimsPrincipal´s
     /// </summary>
     private ClaimsPrincipal cachedUser = new ClaimsPrincipal(new ClaimsIdentity());
+    /// <summary>
+    /// Zeitgeber der periodischen Überprüfung des Anmeldestatus
+    /// </summary>
+    private Timer? userRefreshTimer;
 
     /// <summary>
     /// Claimsspeicher
@@ -77,14 +81,13 @@ public class ProjectRouteAuthenticationStateProvider : AuthenticationStateProvid
         AuthenticationState state = new AuthenticationState(user);
 
         // Only an authenticated user starts the periodic recheck; anonymous results are returned
-        // without one. Each call with an authenticated user creates another timer, and the timer
-        // object is not kept.
-        if (user.Identity != null && user.Identity.IsAuthenticated)
+        // without one. The first such call creates the timer, later calls keep it.
+        if (user.Identity != null && user.Identity.IsAuthenticated && this.userRefreshTimer == null)
         {
             Log.Debug("Starten des Backround Job für Auth State");
 
             // Überprüfung des Anmeldestatus alle 60 Sekunden vornehmen
-            _ = new Timer(async _ => await this.UpdateUserAsync(), null, 60000, 60000);
+            this.userRefreshTimer = new Timer(async _ => await this.UpdateUserAsync(), null, 60000, 60000);
         }
 
         return state;
@@ -150,7 +153,7 @@ public class ProjectRouteAuthenticationStateProvider : AuthenticationStateProvid
         {
             // The name and role claim types are set here so that Identity.Name and IsInRole read
             // ClaimTypes.Name and ClaimTypes.Role; a non-null authentication type makes
-            // IsAuthenticated true even with zero claims.
+            // IsAuthenticated true.
             ClaimsIdentity user = new ClaimsIdentity("ProjectRouteAuthenticationStateProvider", ClaimTypes.Name, ClaimTypes.Role);
 
             // Ob sich der Client sich in der Umgebung eines Host oder WebAssembly befindet, holen wir die Benutzerdaten
@@ -177,9 +180,8 @@ public class ProjectRouteAuthenticationStateProvider : AuthenticationStateProvid
 
 
 
-            // Even when both sources return null, this principal is authenticated but has no
-            // claims.
-            return new ClaimsPrincipal(user);
+            // Without any claim from either source the visitor stays anonymous.
+            return claims is { Count: > 0 } ? new ClaimsPrincipal(user) : new ClaimsPrincipal(new ClaimsIdentity());
         }
         catch (Exception ex)
         {
@@ -227,14 +229,13 @@ public class ProjectRouteAuthenticationStateProvider : AuthenticationStateProvid
         Uri uri = this.navigationManager.ToAbsoluteUri(this.navigationManager.Uri);
         if (uri.Segments.Length > 1)
         {
-            pathRoute = uri.Segments[1].Trim('/');
+            pathRoute = Uri.UnescapeDataString(uri.Segments[1].Trim('/'));
         }
 
         Log.Debug("Aufruf der UserIdentity mit {PathRoute} und {InstanceId}", pathRoute, this.device.InstanceId);
 
-        // Query values are inserted without escaping, so a path route or culture code holding '&'
-        // or '=' changes the query.
-        return await this.client.GetFromJsonHandledAsync<List<ClaimRecord>>($"/api/Account/UserIdentity?pathRoute={pathRoute}&cultureCode={this.device.CultureCode}&instanceId={this.device.InstanceId}", true);
+        // The path route comes from the address and is escaped as one query value.
+        return await this.client.GetFromJsonHandledAsync<List<ClaimRecord>>($"/api/Account/UserIdentity?pathRoute={Uri.EscapeDataString(pathRoute)}&cultureCode={this.device.CultureCode}&instanceId={this.device.InstanceId}", true);
     }
 
     /// <summary>
@@ -243,6 +244,7 @@ public class ProjectRouteAuthenticationStateProvider : AuthenticationStateProvid
     public void Dispose()
     {
         // The injected HttpClient is disposed together with this provider.
+        this.userRefreshTimer?.Dispose();
         this.client.Dispose();
         GC.SuppressFinalize(this);
     }

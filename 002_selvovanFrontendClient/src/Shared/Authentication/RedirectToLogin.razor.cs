@@ -35,9 +35,8 @@ public class RedirectToLogin : ComponentBase
         // base-relative "abc/Quiz?x=1" it becomes "%2Fabc%2FQuiz%3Fx%3D1".
         string returnPath = Uri.EscapeDataString("/" + this.Navigation.ToBaseRelativePath(this.Navigation.Uri));
 
-        // RouteValues is indexed directly, so a route without "pathRoute" throws instead of
-        // falling back; the empty fallback only covers a null RouteData.
-        object value = this.RouteData?.RouteValues["pathRoute"] ?? string.Empty;
+        // A null RouteData or a route without "pathRoute" falls back to an empty value.
+        object value = this.RouteData?.RouteValues.GetValueOrDefault("pathRoute") ?? string.Empty;
         // forceLoad makes a full page request so the server-side login page is loaded instead of a
         // client route.
         this.Navigation.NavigateTo($"/User/Login/{value}?returnUrl={returnPath}", true);

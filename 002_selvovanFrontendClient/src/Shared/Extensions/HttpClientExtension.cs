@@ -25,7 +25,7 @@ namespace selvovan.Frontend.Client.Shared.Extensions
         {
             try
             {
-                var res = await client.GetAsync(url);
+                using var res = await client.GetAsync(url);
 
                 if (!res.IsSuccessStatusCode)
                     return ReturnDefault<T>(isNullable);
@@ -47,7 +47,7 @@ namespace selvovan.Frontend.Client.Shared.Extensions
         {
             try
             {
-                var result = await client.PostAsync(requestUri, value);
+                using var result = await client.PostAsync(requestUri, value);
 
                 // The body is read whatever the status code, so error responses return their error
                 // text.

@@ -68,7 +68,8 @@ public abstract class PathPageBase : ComponentBase, IDisposable
         try
         {
             // Registered on every parameter set, so persisted state holds the latest path and
-            // items.
+            // items; the earlier subscription is disposed first.
+            persistingState.Dispose();
             persistingState = ApplicationState.RegisterOnPersisting(PersistPathInformation);
 
 

@@ -49,7 +49,8 @@ public partial class SponsorOverview: PathPageBase, IDisposable
         {
 
 
-            // Registered on every parameter set without disposing the previous subscription first.
+            // Registered on every parameter set after disposing the previous subscription.
+            persistingState.Dispose();
             persistingState = ApplicationState.RegisterOnPersisting(PersistContent);
             // Sponsor
             if (ApplicationState.TryTakeFromJson("sponsor", out SponsorViewModel applicationNavigationModel))

@@ -32,7 +32,7 @@ public class StationOverview : PathPageBase, IDisposable
     private const string CssScope = "b-mjpv5q6xnf";
 
     /// <summary>
-    /// Kept so the persistence registration can be removed in Dispose; it is replaced on every
+    /// Kept so the persistence registration can be removed; it is disposed and replaced on every
     /// parameter change.
     /// </summary>
     private PersistingComponentStateSubscription persistingState;
@@ -126,6 +126,7 @@ public class StationOverview : PathPageBase, IDisposable
         try
         {
             // Registriere den Persistenz-Vorgang
+            persistingState.Dispose();
             persistingState = ApplicationState.RegisterOnPersisting(PersistState);
 
             // Versucht vom Prerenderer senden zu lassen
@@ -199,12 +200,13 @@ public class StationOverview : PathPageBase, IDisposable
         try
         {
             var result = await FavoriteService.ToggleFavoriteAsync(PathRoute, args.Id);
-            // A false result marks the toggle as failed, so the list reverts its optimistic
-            // change. An exception leaves Failed unset, so the star keeps its new value.
+            // A false result or an exception marks the toggle as failed, so the list reverts its
+            // optimistic change.
             args.Failed = !result;
         }
         catch (Exception exception)
         {
+            args.Failed = true;
             Error.ProcessError(exception);
         }
     }
