@@ -77,8 +77,8 @@ public class RuleTests(BackendFixture backend) : IClassFixture<BackendFixture>
         exception = new HttpMessageHandlerException();
         Assert.NotNull(await client.GetFromJsonHandledAsync<StationViewModel>("a"));
         Assert.Null(await client.GetFromJsonHandledAsync<StationViewModel>("a", true));
-        Assert.Equal(string.Empty, await client.PostHandeldReadAsStringAsync("a", null));
-        Assert.Equal(HttpStatusCode.NoContent, (await client.PostAsJsonHandeldAsync("a", "x")).StatusCode);
+        Assert.Equal(string.Empty, await client.PostHandledReadAsStringAsync("a", null));
+        Assert.Equal(HttpStatusCode.NoContent, (await client.PostAsJsonHandledAsync("a", "x")).StatusCode);
 
         exception = new HttpRequestException();
         await Assert.ThrowsAsync<HttpRequestException>(() => client.GetFromJsonHandledAsync<StationViewModel>("a", true));

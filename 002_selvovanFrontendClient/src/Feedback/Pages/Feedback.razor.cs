@@ -171,7 +171,7 @@ public partial class Feedback : PathPageBase, IDisposable
 
             // Only the exact body "true" hides the form; any other reply keeps the form and its
             // input so the visitor can send again.
-            var response = await this.HttpClient.PostHandeldReadAsStringAsync($"Feedback/{PathRoute}", this.content);
+            var response = await this.HttpClient.PostHandledReadAsStringAsync($"Feedback/{PathRoute}", this.content);
 
             //Wurde der Versand des Formulars als erfolgreich quittiert -> Formular verschwinden lassen
             if (response == "true")

@@ -13,7 +13,7 @@ namespace selvovan.Frontend.Client.Feedback.Services
 
         public async Task<string> SendFeedbackAsync(MultipartFormDataContent content, string pathRoute)
         {
-            return await this.httpClient.PostHandeldReadAsStringAsync($"Feedback/{pathRoute}", content);
+            return await this.httpClient.PostHandledReadAsStringAsync($"Feedback/{pathRoute}", content);
         }
     }
 }

@@ -79,7 +79,7 @@ public class HttpQuizService : IQuizService
         try
         {
             // Only the status code matters here; the response body is ignored.
-            return (await this.client.PostAsJsonHandeldAsync($"api/Quiz/{pathRoute}/Finish", model)).IsSuccessStatusCode;
+            return (await this.client.PostAsJsonHandledAsync($"api/Quiz/{pathRoute}/Finish", model)).IsSuccessStatusCode;
         }
         catch (Exception ex)
         {
@@ -101,7 +101,7 @@ public class HttpQuizService : IQuizService
     {
         try
         {
-            var response = await this.client.PostHandeldAsync($"api/Quiz/{pathRoute}/Answer/{positionId}", formData);
+            var response = await this.client.PostHandledAsync($"api/Quiz/{pathRoute}/Answer/{positionId}", formData);
 
             // The result is read from the body, not the status, so a success status with false in
             // the body means not saved.

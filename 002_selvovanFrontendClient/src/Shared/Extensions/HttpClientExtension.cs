@@ -43,7 +43,7 @@ namespace selvovan.Frontend.Client.Shared.Extensions
             }
         }
 
-        public static async Task<string> PostHandeldReadAsStringAsync(this HttpClient client, [StringSyntax(StringSyntaxAttribute.Uri)] string? requestUri, HttpContent? value)
+        public static async Task<string> PostHandledReadAsStringAsync(this HttpClient client, [StringSyntax(StringSyntaxAttribute.Uri)] string? requestUri, HttpContent? value)
         {
             try
             {
@@ -60,7 +60,7 @@ namespace selvovan.Frontend.Client.Shared.Extensions
             }
         }
 
-        public static async Task<HttpResponseMessage> PostAsJsonHandeldAsync<T>(this HttpClient client, [StringSyntax(StringSyntaxAttribute.Uri)] string? requestUri, T value)
+        public static async Task<HttpResponseMessage> PostAsJsonHandledAsync<T>(this HttpClient client, [StringSyntax(StringSyntaxAttribute.Uri)] string? requestUri, T value)
         {
             try
             {
@@ -74,7 +74,7 @@ namespace selvovan.Frontend.Client.Shared.Extensions
             }
         }
 
-        public static async Task<HttpResponseMessage> PostHandeldAsync(this HttpClient client, [StringSyntax(StringSyntaxAttribute.Uri)] string? requestUri, HttpContent? value)
+        public static async Task<HttpResponseMessage> PostHandledAsync(this HttpClient client, [StringSyntax(StringSyntaxAttribute.Uri)] string? requestUri, HttpContent? value)
         {
             try
             {
@@ -86,7 +86,7 @@ namespace selvovan.Frontend.Client.Shared.Extensions
             }
         }
 
-        public static async Task<HttpResponseMessage> PostHandeldAsync(this HttpClient client, [StringSyntax(StringSyntaxAttribute.Uri)] string? requestUri)
+        public static async Task<HttpResponseMessage> PostHandledAsync(this HttpClient client, [StringSyntax(StringSyntaxAttribute.Uri)] string? requestUri)
         {
             try
             {

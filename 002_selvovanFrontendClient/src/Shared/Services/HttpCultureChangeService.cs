@@ -12,7 +12,7 @@ public class HttpCultureChangeService(HttpClient client) : ICultureChangeService
         {
             // The culture code goes in the body and the guide route in the query; the route is
             // inserted without URL encoding.
-            var response = await client.PostAsJsonHandeldAsync($"/api/Account/ChangeCulture?pathRoute={pathRoute}", cultureCode);
+            var response = await client.PostAsJsonHandledAsync($"/api/Account/ChangeCulture?pathRoute={pathRoute}", cultureCode);
 
             return response.IsSuccessStatusCode;
         }

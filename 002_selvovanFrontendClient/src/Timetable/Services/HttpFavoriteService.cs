@@ -14,7 +14,7 @@ public class HttpFavoriteService(HttpClient client) : IFavoriteService
         Log.Information("Aufruf ToggleFavorite für {Pfad} {Programm}", pathRoute, timeTableItemId);
         try
         {
-            return (await client.PostHandeldAsync($"api/Favorite/Toggle/{pathRoute}/{timeTableItemId}")).IsSuccessStatusCode;
+            return (await client.PostHandledAsync($"api/Favorite/Toggle/{pathRoute}/{timeTableItemId}")).IsSuccessStatusCode;
         }
         catch (Exception ex)
         {
