@@ -80,7 +80,7 @@ public class Program
         services.AddScoped<IOrganizerService, HttpOrganizerService>();
         services.AddScoped<IPageService, HttpPageService>();
         services.AddScoped<IQuizService, HttpQuizService>();
-        services.AddScoped<ISponsorService, HttpSponsorSerivce>();
+        services.AddScoped<ISponsorService, HttpSponsorService>();
         services.AddScoped<IStationService, MapStationService>();
         services.AddScoped<IPositionTypeService, HttpPositionTypeService>();
         services.AddScoped<ICultureChangeService, HttpCultureChangeService>();

@@ -17,7 +17,7 @@ public partial class SponsorOverview: PathPageBase, IDisposable
     protected SponsorViewModel? Model { get; set; }
 
     [Inject]
-    protected ISponsorService SponsorSerivce { get; set; }
+    protected ISponsorService SponsorService { get; set; }
 
     [Parameter]
     public string Route { get; set; }
@@ -59,7 +59,7 @@ public partial class SponsorOverview: PathPageBase, IDisposable
             }
             else
             {
-                Model = await SponsorSerivce.GetSponsorsByRouteAsync(PathRoute, Route);
+                Model = await SponsorService.GetSponsorsByRouteAsync(PathRoute, Route);
             }
             Log.Information("Der Sponsor {Sponsor} wurde geöffnet", Model?.Name);
             // Requests a render right away with the loaded Model, replacing the splash screen.

@@ -9,10 +9,10 @@ namespace selvovan.Frontend.Client.Sponsors.Services;
 /// Wraps the sponsor API calls; every method logs the failure and rethrows so the calling page
 /// decides how to report it.
 /// </summary>
-public class HttpSponsorSerivce : ISponsorService
+public class HttpSponsorService : ISponsorService
 {
     private readonly HttpClient client;
-    public HttpSponsorSerivce(HttpClient client)
+    public HttpSponsorService(HttpClient client)
     {
         this.client = client;
     }
@@ -28,7 +28,7 @@ public class HttpSponsorSerivce : ISponsorService
         }
         catch(Exception ex)
         {
-            Log.Error(ex, "HttpSponsorSerivce GetPartnerForPath verursachte einen Fehler {Message}", ex.Message);
+            Log.Error(ex, "HttpSponsorService GetPartnerForPath verursachte einen Fehler {Message}", ex.Message);
             // Rethrow keeps the original stack trace for the caller's error handling.
             throw;
         }
@@ -46,7 +46,7 @@ public class HttpSponsorSerivce : ISponsorService
         }
         catch(Exception ex)
         {
-            Log.Error(ex, "HttpSponsorSerivce GetSponsorByRoute verursachte einen Fehler {Message}", ex.Message);
+            Log.Error(ex, "HttpSponsorService GetSponsorByRoute verursachte einen Fehler {Message}", ex.Message);
             throw;
         }
     }
@@ -60,7 +60,7 @@ public class HttpSponsorSerivce : ISponsorService
         }
         catch(Exception ex)
         {
-            Log.Error(ex, "HttpSponsorSerivce GetSponsorForPath verursachte einen Fehler {Message}", ex.Message);
+            Log.Error(ex, "HttpSponsorService GetSponsorForPath verursachte einen Fehler {Message}", ex.Message);
             throw;
         }
     }   
