@@ -41,7 +41,7 @@ namespace selvovan.Frontend.Client.Organizer.Pages
         /// <summary>
         /// Starts true, so the location-service dialog is shown until the user closes it.
         /// </summary>
-        protected bool IsNoLocationServicVisible { get; set; } = true;
+        protected bool IsNoLocationServiceVisible { get; set; } = true;
         protected List<string> FilterCodes { get; set; } = [];
 
         /// <summary>
@@ -93,7 +93,7 @@ namespace selvovan.Frontend.Client.Organizer.Pages
         {
             try
             {
-                IsNoLocationServicVisible = true;
+                IsNoLocationServiceVisible = true;
                 ShowIntroLayer = true;
 
                 // daten für die Kartenanzeige
@@ -192,7 +192,7 @@ namespace selvovan.Frontend.Client.Organizer.Pages
         /// </summary>
         protected void CloseNoLocationServiceDialog()
         {
-            IsNoLocationServicVisible = false;
+            IsNoLocationServiceVisible = false;
             StateHasChanged();
         }
 
@@ -221,7 +221,7 @@ namespace selvovan.Frontend.Client.Organizer.Pages
         /// In single-station mode it goes to the overview page with a full reload. Otherwise it
         /// loads the station and shows it in the swipe dialog.
         /// </summary>
-        protected async Task OpenPostion(MapPositionEvent model)
+        protected async Task OpenPosition(MapPositionEvent model)
         {
             try
             {
@@ -299,14 +299,14 @@ namespace selvovan.Frontend.Client.Organizer.Pages
             builder.AddComponentParameter(21, "FilterCodes", FilterCodes);
             builder.AddComponentParameter(22, "MapZoom", ZoomLevel);
             builder.AddComponentParameter(23, "ShowPositionNameOnly", StationName);
-            builder.AddComponentParameter(24, "OpenPositionCallback", EventCallback.Factory.Create<MapPositionEvent>(this, OpenPostion));
+            builder.AddComponentParameter(24, "OpenPositionCallback", EventCallback.Factory.Create<MapPositionEvent>(this, OpenPosition));
             builder.AddComponentParameter(25, "Mode", MapMode);
             builder.AddAttribute(26, "LocationServiceDisabled", (RenderFragment)(disabled =>
             {
                 disabled.OpenComponent<ModalDialog>(27);
                 disabled.AddComponentParameter(28, "OnClose", EventCallback.Factory.Create(this, CloseNoLocationServiceDialog));
                 // The dialog takes Hidden, so the visibility flag is inverted.
-                disabled.AddComponentParameter(29, "Hidden", (bool?)!IsNoLocationServicVisible);
+                disabled.AddComponentParameter(29, "Hidden", (bool?)!IsNoLocationServiceVisible);
                 disabled.AddAttribute(30, "ModalBody", (RenderFragment)(body =>
                 {
                     body.OpenElement(31, "div");
@@ -335,7 +335,7 @@ namespace selvovan.Frontend.Client.Organizer.Pages
                 swipe.AddComponentParameter(45, "OrganizerStation", AktuelleStation);
                 swipe.CloseComponent();
             }));
-            // Captures the instance so OpenPostion can call InitialOpen on it.
+            // Captures the instance so OpenPosition can call InitialOpen on it.
             builder.AddComponentReferenceCapture(46, value => ModalSwipe = (ModalSwipeDialog)value);
             builder.CloseComponent();
 

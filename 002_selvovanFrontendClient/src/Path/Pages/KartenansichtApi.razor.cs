@@ -81,7 +81,7 @@ public partial class KartenansichtApi : PathPageBase
     try
     {
       // The location hint and the intro layer are switched on each time the page is initialised.
-      IsNoLocationServicVisible = true;
+      IsNoLocationServiceVisible = true;
       ShowIntroLayer = true;
       var mapInfos = await PathService.GetMapInfoAsync(PathRoute);
 
@@ -160,7 +160,7 @@ public partial class KartenansichtApi : PathPageBase
   {
     // Hiding the dialog only sets this flag. StateHasChanged is called explicitly because the
     // method is also used as the dialog's OnClose callback.
-    IsNoLocationServicVisible = false;
+    IsNoLocationServiceVisible = false;
     StateHasChanged();
   }
 
@@ -190,7 +190,7 @@ public partial class KartenansichtApi : PathPageBase
 
   #endregion
   #region HTML
-  protected async Task OpenPostion(MapPositionEvent model)
+  protected async Task OpenPosition(MapPositionEvent model)
   {
     try
     {
@@ -340,7 +340,7 @@ public partial class KartenansichtApi : PathPageBase
   /// Die Anzeige des GPS-Icon hängt davon ab, ob die Anwendung Zugriff auf den Standort hat oder nicht.
   /// Wenn einmalig eine entsprechende Meldung aufgezeigt wurde, dann wird diese nicht nochmals angezeigt.
   /// </summary>
-  protected bool IsNoLocationServicVisible { get; set; } = true;
+  protected bool IsNoLocationServiceVisible { get; set; } = true;
 
   /// <summary>
   /// Die aktuell ausgewählten Filtercodes.

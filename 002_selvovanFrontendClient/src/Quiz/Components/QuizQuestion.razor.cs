@@ -35,7 +35,7 @@ public class QuizQuestion : ComponentBase
     /// <summary>
     /// Gibt bei einem Wert von <see langword="true"/> an, dass die jeweilige Frage bereits eben beantwortet wurde.
     /// </summary>
-    private bool submited;
+    private bool submitted;
 
     /// <summary>
     /// Gibt bei einem Wert von <see langword="true"/> an, dass die jeweilige Frage bereits eben beantwortet wurde und
@@ -147,11 +147,11 @@ public class QuizQuestion : ComponentBase
         if (Model != null)
         {
             // On the first call EditModel is still null, so the Guid is compared with null, the
-            // comparison is unequal and submited starts out false. Afterwards the result view
+            // comparison is unequal and submitted starts out false. Afterwards the result view
             // stays only while the same question Id keeps coming in.
             if (Model.Id != EditModel?.Id)
             {
-                submited = false;
+                submitted = false;
                 file = null;
 
                 // EditModel is rebuilt only for a new question, so a parent re-render keeps typed
@@ -223,7 +223,7 @@ public class QuizQuestion : ComponentBase
 
         // After submitting, the question, the form and the button are no longer rendered. An
         // uploaded picture takes precedence over the right/wrong result.
-        if (submited)
+        if (submitted)
         {
             // The picture comes from Model.SubmitedFileId, not from the server response, so it
             // only appears once the parent supplies a Model carrying that Id.
@@ -476,10 +476,10 @@ public class QuizQuestion : ComponentBase
         try
         {
             var result = await QuizService.SaveFrontendAnswerAsync(this.ParameterState.PathInformation?.Route, RelatedId, content);
-            // Both fields are set only when the service call returns. On an exception, submited
+            // Both fields are set only when the service call returns. On an exception, submitted
             // keeps its previous value and the form stays visible.
             this.answerResult = result;
-            this.submited = true;
+            this.submitted = true;
         }
         catch (Exception ex)
         {

@@ -56,8 +56,8 @@ public class RouteParameterState
 
     public delegate void EmptyEvent();
 
-    public delegate Task PathChangedHandeler(string pathRoute);
+    public delegate Task PathChangedHandler(string pathRoute);
 
     public event EmptyEvent NavigationItemsChanged;
-    public event PathChangedHandeler PathChanged;
+    public event PathChangedHandler PathChanged;
 }

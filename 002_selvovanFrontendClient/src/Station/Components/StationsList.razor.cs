@@ -12,7 +12,7 @@ public partial class StationsList
     public string PathRoute { get; set; }
 
     [Parameter]
-    public bool IsOragnizerList { get; set; } = false;
+    public bool IsOrganizerList { get; set; } = false;
 
     /// <summary>
     /// Organizer lists link to organizer pages, other lists to the station detail route.
@@ -21,7 +21,7 @@ public partial class StationsList
     {
         get
         {
-            return IsOragnizerList ? "OrganizerOverview" : "Station";
+            return IsOrganizerList ? "OrganizerOverview" : "Station";
         }
     }
 
@@ -33,7 +33,7 @@ public partial class StationsList
     {
         get
         {
-            return IsOragnizerList ? "OrganizerMap" : "Kartenansicht";
+            return IsOrganizerList ? "OrganizerMap" : "Kartenansicht";
         }
     }
 }
