@@ -46,7 +46,7 @@ public class HttpOrganizerService : IOrganizerService
         }
         catch (Exception ex)
         {
-            Log.Fatal(ex, "MapStationService GetNavigationItemsAsync verursachte einen Fehler {Message}", ex.Message);
+            Log.Fatal(ex, "HttpOrganizerService GetNavigationItemsAsync verursachte einen Fehler {Message}", ex.Message);
             throw;
         }
     }
@@ -60,7 +60,7 @@ public class HttpOrganizerService : IOrganizerService
         }
         catch (Exception ex)
         {
-            Log.Fatal(ex, "MapStationService GetStationsForPath verursachte einen Fehler {Message}", ex.Message);
+            Log.Fatal(ex, "HttpOrganizerService GetStationsForPath verursachte einen Fehler {Message}", ex.Message);
             throw;
         }
     }
@@ -75,7 +75,7 @@ public class HttpOrganizerService : IOrganizerService
         }
         catch (Exception ex)
         {
-            Log.Fatal(ex, "MapStationService GetStationByRoute verursachte einen Fehler {Message}", ex.Message);
+            Log.Fatal(ex, "HttpOrganizerService GetStationByRoute verursachte einen Fehler {Message}", ex.Message);
             throw;
         }
     }

@@ -101,17 +101,17 @@ public partial class ModalSwipeDialog
     /// Records a tap on the handle; ClickedOutOfBounds is set by any touch move, so a drag is never
     /// also handled as a tap.
     /// </summary>
-    private (long Identifier1, double ClientY, bool ClickedOutOfBounds) swipeClick = new();
+    private (long Identifier, double ClientY, bool ClickedOutOfBounds) swipeClick = new();
     private void OnSwiperClick(TouchEventArgs e)
     {
-        swipeClick.Identifier1 = e.ChangedTouches[0].Identifier;
+        swipeClick.Identifier = e.ChangedTouches[0].Identifier;
         swipeClick.ClickedOutOfBounds = false;
         swipeClick.ClientY = e.ChangedTouches[0].ClientY;
     } async Task OnSwiperEnd(TouchEventArgs e)
     {
         // Only the finger that started the tap counts, and a tap that turned into a drag is
         // ignored here.
-        if (e.ChangedTouches[0].Identifier != swipeClick.Identifier1 || swipeClick.ClickedOutOfBounds)
+        if (e.ChangedTouches[0].Identifier != swipeClick.Identifier || swipeClick.ClickedOutOfBounds)
             return;
        
         var pageHeight = await Js.InvokeAsync<double>("getViewportHeight");

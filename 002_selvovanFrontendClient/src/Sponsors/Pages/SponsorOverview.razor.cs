@@ -53,9 +53,9 @@ public partial class SponsorOverview: PathPageBase, IDisposable
             persistingState.Dispose();
             persistingState = ApplicationState.RegisterOnPersisting(PersistContent);
             // Sponsor
-            if (ApplicationState.TryTakeFromJson("sponsor", out SponsorViewModel applicationNavigationModel))
+            if (ApplicationState.TryTakeFromJson("sponsor", out SponsorViewModel applicationStateSponsor))
             {
-                Model = applicationNavigationModel;
+                Model = applicationStateSponsor;
             }
             else
             {
