@@ -17,9 +17,8 @@ public class MainLayout : LayoutComponentBase
         // scoped stylesheet.
         __builder.AddAttribute(2, "b-bllhx2xz43");
         __builder.OpenComponent<Microsoft.AspNetCore.Components.Sections.SectionOutlet>(3);
-        Microsoft.AspNetCore.Components.IComponentRenderMode __typeHandle = RenderMode.InteractiveWebAssembly;
-        __builder.AddComponentParameter(4, "SectionName", (object)"Header");
-        __builder.AddComponentRenderMode(__typeHandle);
+        __builder.AddComponentParameter(4, "SectionName", "Header");
+        __builder.AddComponentRenderMode(RenderMode.InteractiveWebAssembly);
         __builder.CloseComponent();
         __builder.AddMarkupContent(5, "\r\n\r\n    ");
         __builder.OpenElement(6, "main");
@@ -32,9 +31,8 @@ public class MainLayout : LayoutComponentBase
         __builder.AddAttribute(12, "class");
         __builder.AddAttribute(13, "b-bllhx2xz43");
         __builder.OpenComponent<Microsoft.AspNetCore.Components.Sections.SectionOutlet>(14);
-        Microsoft.AspNetCore.Components.IComponentRenderMode __typeHandle1 = RenderMode.InteractiveWebAssembly;
-        __builder.AddComponentParameter(15, "SectionName", (object)"Footer");
-        __builder.AddComponentRenderMode(__typeHandle1);
+        __builder.AddComponentParameter(15, "SectionName", "Footer");
+        __builder.AddComponentRenderMode(RenderMode.InteractiveWebAssembly);
         __builder.CloseComponent();
         __builder.CloseElement();
         __builder.CloseElement();
@@ -45,12 +43,12 @@ public class MainLayout : LayoutComponentBase
         __builder.CloseComponent();
         __builder.AddMarkupContent(18, "\r\n");
         __builder.OpenComponent<Blazored.Toast.BlazoredToasts>(19);
-        __builder.AddComponentParameter(20, "Timeout", (object)(global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Int32>(20)));
-        __builder.AddComponentParameter(21, "Position", (object)(global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::Blazored.Toast.Configuration.ToastPosition>(Blazored.Toast.Configuration.ToastPosition.BottomRight)));
-        __builder.AddComponentParameter(22, "ShowProgressBar", (object)(global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Boolean>(true)));
+        __builder.AddComponentParameter(20, "Timeout", 20);
+        __builder.AddComponentParameter(21, "Position", Blazored.Toast.Configuration.ToastPosition.BottomRight);
+        __builder.AddComponentParameter(22, "ShowProgressBar", true);
         // Toasts stay visible across navigation, so a message raised just before a redirect is
         // still seen.
-        __builder.AddComponentParameter(23, "RemoveToastsOnNavigation", (object)(global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Boolean>(false)));
+        __builder.AddComponentParameter(23, "RemoveToastsOnNavigation", false);
         __builder.CloseComponent();
     }
 }
