@@ -138,11 +138,9 @@ public partial class Feedback : PathPageBase, IDisposable
 
                     imageStream.Headers.ContentType = new MediaTypeHeaderValue(file.ContentType);
 
-                    var fileName = file.Name;
-
                     // The part name is sent with its quotes, as "file", and must match the name
                     // the server reads the upload from.
-                    this.content.Add(imageStream, "\"file\"", fileName);
+                    this.content.Add(imageStream, "\"file\"", file.Name);
                 }
                 catch (Exception imex)
                 {

@@ -237,8 +237,7 @@ namespace selvovan.Frontend.Client.Organizer.Pages
 
                 // The dialog opens only when the lookup returns a station; a null result leaves it
                 // closed.
-                var s = await MapService.GetStationByRouteAsync(PathRoute!, station?.Name);
-                AktuelleStation = s;
+                AktuelleStation = await MapService.GetStationByRouteAsync(PathRoute!, station?.Name);
 
                 if(AktuelleStation is not null)
                     await ModalSwipe.InitialOpen();

@@ -33,7 +33,7 @@ public class Overview : PathPageBase, IDisposable
 		{
 			// Script gets the callback reference only with an in-process runtime; elsewhere Open
 			// can't be reached from script.
-			if (JsRuntime is IJSInProcessRuntime jsRuntimes)
+			if (JsRuntime is IJSInProcessRuntime)
 			{
 				objectReference =
 					DotNetObjectReference.Create(this);

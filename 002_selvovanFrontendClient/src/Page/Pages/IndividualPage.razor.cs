@@ -58,7 +58,7 @@ public class IndividualPage : PathPageBase, IDisposable
         {
             // Registration runs only where the runtime is in-process, so the script never receives
             // a reference while the component is not running in the browser.
-            if (JsRuntime is IJSInProcessRuntime jsRuntimes)
+            if (JsRuntime is IJSInProcessRuntime)
             {
                 objectReference =
                     DotNetObjectReference.Create(this);

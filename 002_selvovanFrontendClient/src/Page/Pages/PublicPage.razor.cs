@@ -57,7 +57,7 @@ public class PublicPage : PathPageBase, IDisposable
         try
         {
             // Reference registration runs only with an in-process runtime, as in IndividualPage.
-            if (JsRuntime is IJSInProcessRuntime jsRuntimes)
+            if (JsRuntime is IJSInProcessRuntime)
             {
                 objectReference =
                     DotNetObjectReference.Create(this);

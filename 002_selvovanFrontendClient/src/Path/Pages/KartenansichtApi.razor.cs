@@ -254,10 +254,9 @@ public partial class KartenansichtApi : PathPageBase
     // Melden einer DB Verbindungsverlust
     try
     {
-      var request = await FavoriteService.ToggleFavoriteAsync(PathRoute, args.Id);
       // A false result or an exception marks the toggle as failed in the event arguments, so the
       // timetable component can react to it.
-      args.Failed = !request;
+      args.Failed = !await FavoriteService.ToggleFavoriteAsync(PathRoute, args.Id);
     }
     catch (Exception ex)
     {

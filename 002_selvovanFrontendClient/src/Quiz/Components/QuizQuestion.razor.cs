@@ -452,9 +452,8 @@ public class QuizQuestion : ComponentBase
                 // or an unreadable file lands in the catch block.
                 var fileContent = new StreamContent(file.OpenReadStream(MaximalDateiGroesse));
                 fileContent.Headers.ContentType = new MediaTypeHeaderValue(file.ContentType);
-                var tempDateiName = file.Name;
                 // The form-data name is passed already quoted.
-                content.Add(fileContent, "\"file\"", tempDateiName);
+                content.Add(fileContent, "\"file\"", file.Name);
             }
             catch (Exception ex)
             {
@@ -475,10 +474,9 @@ public class QuizQuestion : ComponentBase
         content.Add(jsonContent, "\"model\"");
         try
         {
-            var result = await QuizService.SaveFrontendAnswerAsync(this.ParameterState.PathInformation?.Route, RelatedId, content);
             // Both fields are set only when the service call returns. On an exception, submitted
             // keeps its previous value and the form stays visible.
-            this.answerResult = result;
+            this.answerResult = await QuizService.SaveFrontendAnswerAsync(this.ParameterState.PathInformation?.Route, RelatedId, content);
             this.submitted = true;
         }
         catch (Exception ex)

@@ -199,10 +199,9 @@ public class StationOverview : PathPageBase, IDisposable
     {
         try
         {
-            var result = await FavoriteService.ToggleFavoriteAsync(PathRoute, args.Id);
             // A false result or an exception marks the toggle as failed, so the list reverts its
             // optimistic change.
-            args.Failed = !result;
+            args.Failed = !await FavoriteService.ToggleFavoriteAsync(PathRoute, args.Id);
         }
         catch (Exception exception)
         {
