@@ -87,7 +87,7 @@ public class ProjectRouteAuthenticationStateProvider : AuthenticationStateProvid
             Log.Debug("Starten des Backround Job für Auth State");
 
             // Überprüfung des Anmeldestatus alle 60 Sekunden vornehmen
-            this.userRefreshTimer = new Timer(async _ => await this.UpdateUserAsync(), null, 60000, 60000);
+            this.userRefreshTimer = new Timer(async _ => await this.UpdateUserAsync(), null, UserCacheRefreshInterval, UserCacheRefreshInterval);
         }
 
         return state;
